@@ -116,7 +116,7 @@ public class DRAVATROCrossPromotionUI : DRAVATROAdsInterface
     {
         if (IsInterstialAdReady())
         {
-            DRAVATROSingleManager<DRAVATROMessageBox>.Instance.Show(DRAVATROMessageBox.EMessageBoxType.YesNo, 0.3f, 0f, "YOU ARE LEAVING GAME TO DOWNLOAD ANOTHER GAME FROM ADVERTISEMENT\n\nDO YOU WANT TO CONTIUNE ? ",
+            DRAVATROSingleManager<DRAVATROMessageBox>.Instance.Show(DRAVATROMessageBox.EType.OkCancel, 0.3f, 0f, "YOU ARE LEAVING GAME TO DOWNLOAD ANOTHER GAME FROM ADVERTISEMENT\n\nDO YOU WANT TO CONTIUNE ? ",
                             null,
                             () =>
                             {

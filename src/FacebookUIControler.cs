@@ -41,12 +41,12 @@ public class FacebookUIControler : DRAVATROSingleManager<FacebookUIControler>
         // These handlers are added again on every fade in and removed only on disconnect or
         // destroy, so reopening the menu can stack duplicate subscriptions.
         DRAVATROFacebook.Instance.PlayerConnectionResultEvent += this.OnPlayerFacebookConnectionResult;
-        DRAVATROFacebook.Instance.PlayerInfosLoadedEvent += this.OnFacebookPlayerInfoLoaded;
+        DRAVATROFacebook.Instance.PlayerInfoLoadedEvent += this.OnFacebookPlayerInfoLoaded;
 
 
         if (DRAVATROFacebook.Instance.IsLogIn)
         {
-            DRAVATROFacebook.Instance.LoadPlayerInfos();
+            DRAVATROFacebook.Instance.LoadPlayerInfo();
         }
 
         // The fade completes with the caller's callback here, unlike the fade out, which always
@@ -78,7 +78,7 @@ public class FacebookUIControler : DRAVATROSingleManager<FacebookUIControler>
             // Handlers are detached before Disconnect so that a connection event raised during
             // disconnect does not update the widgets twice.
             DRAVATROFacebook.Instance.PlayerConnectionResultEvent -= this.OnPlayerFacebookConnectionResult;
-            DRAVATROFacebook.Instance.PlayerInfosLoadedEvent -= this.OnFacebookPlayerInfoLoaded;
+            DRAVATROFacebook.Instance.PlayerInfoLoadedEvent -= this.OnFacebookPlayerInfoLoaded;
 
             DRAVATROFacebook.Instance.LikePageResultEvent -= this.OnPlayerLikeResult;
 
@@ -102,7 +102,7 @@ public class FacebookUIControler : DRAVATROSingleManager<FacebookUIControler>
         LogToScreen("Attempting to connect facebook");
 
         DRAVATROFacebook.Instance.PlayerConnectionResultEvent += this.OnPlayerFacebookConnectionResult;
-        DRAVATROFacebook.Instance.PlayerInfosLoadedEvent += this.OnFacebookPlayerInfoLoaded;
+        DRAVATROFacebook.Instance.PlayerInfoLoadedEvent += this.OnFacebookPlayerInfoLoaded;
 
         DRAVATROFacebook.Instance.Connect();
     }
@@ -327,7 +327,7 @@ public class FacebookUIControler : DRAVATROSingleManager<FacebookUIControler>
         this.LogToScreen("On Facebook Player Info Loaded");
 
 
-        DRAVATROFacebook.DRAVATROFacebookPlayerInfo myInfo = DRAVATROFacebook.Instance.MyFacebookInfo;
+        DRAVATROFacebook.DRAVATROFacebookPlayerInfo myInfo = DRAVATROFacebook.Instance.GetMyInfo();
 
 
 
@@ -378,7 +378,7 @@ public class FacebookUIControler : DRAVATROSingleManager<FacebookUIControler>
     void OnDestroy()
     {
         DRAVATROFacebook.Instance.PlayerConnectionResultEvent -= this.OnPlayerFacebookConnectionResult;
-        DRAVATROFacebook.Instance.PlayerInfosLoadedEvent -= this.OnFacebookPlayerInfoLoaded;
+        DRAVATROFacebook.Instance.PlayerInfoLoadedEvent -= this.OnFacebookPlayerInfoLoaded;
         DRAVATROFacebook.Instance.LikePageResultEvent -= this.OnPlayerLikeResult;
     }
     #endregion MONO BEHAVIOR

@@ -5,7 +5,7 @@ using UnityEngine;
 /// Facebook wrapper over SPFacebook: one-time handler registration, login, score submit and delete,
 /// and loading of the player's and friends' names, pictures and scores.
 /// </summary>
-public class DRAVATROTestScript : DRAVATROSingleManager<DRAVATROTestScript> {
+public class DRAVATROFacebook : DRAVATROSingleManager<DRAVATROFacebook> {
     /// <summary>
     /// PlayerScore starts at -1 and PlayerName at empty, so a consumer can tell a value that was
     /// never filled in from a loaded one.
@@ -166,6 +166,13 @@ public class DRAVATROTestScript : DRAVATROSingleManager<DRAVATROTestScript> {
         SPFacebook.instance.DeletePlayerScores();
     }
     public void InviteFriends() {
+    }
+    public event System.Action<bool> LikePageResultEvent;
+    public List<string> UserGrants { get { return new List<string>(); } }
+    public List<DRAVATROFacebookPlayerInfo> AllFacebookInfoSortedList { get { return new List<DRAVATROFacebookPlayerInfo>(); } }
+    public void LikePage() {
+    }
+    public void CheckLike() {
     }
     /// <summary>
     /// The data handler is added on each call and removed by OnUserDataLoaded, so one handler is

@@ -1,0 +1,4 @@
+public class GameManager : DRAVATROSingleManager<GameManager>
+{
+    public GameLoader.ERaceMode RaceMode { get; set; }
+}

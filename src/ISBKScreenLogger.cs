@@ -1,0 +1,5 @@
+public interface ISBKScreenLogger
+{
+    void LogToScreen(string message);
+    void DebugLog(string message);
+}

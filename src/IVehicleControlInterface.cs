@@ -1,0 +1,4 @@
+public interface IVehicleControlInterface
+{
+    float GetDistanceMeters();
+}

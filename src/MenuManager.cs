@@ -1,0 +1,16 @@
+public class MenuManager : DRAVATROSingleManager<MenuManager>
+{
+    public UIWidget FreeCashAvailable;
+
+    /// <summary>
+    /// Shows the free-cash indicator while the remote config allows free cash and a reward is
+    /// still to be had.
+    /// </summary>
+    public void UpdateFreeCashAvailable()
+    {
+        PlayerData data = DRAVATROSingletone<PlayerData>.Instance;
+        bool rewardLeft = !data.FreeCashConnectedTOFB || !data.FreeCashInvitedFB || !data.FreeCashLikedFB || !data.FreeCashRatedUS
+            || DRAVATRORewardedVideoManager.Instance.IsVideoAvaliable();
+        FreeCashAvailable.gameObject.SetActive(RemoteConfig.Instance.ShowFreeCash && rewardLeft);
+    }
+}

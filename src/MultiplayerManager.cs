@@ -1,0 +1,4 @@
+public class MultiplayerManager : DRAVATROSingleManager<MultiplayerManager>
+{
+    public int LevelIndex { get; set; }
+}

@@ -1,0 +1,4 @@
+namespace Recording
+{
+    public enum RecordRaceMode { SinglePlayer, Multiplayer }
+}

@@ -1,0 +1,7 @@
+namespace RtmMessages
+{
+    public interface Message
+    {
+        byte MessageId { get; }
+    }
+}
