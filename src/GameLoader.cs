@@ -27,7 +27,6 @@ public class GameLoader : DRAVATROSingleManager<GameLoader>
     public bool iAmSecondVehicleOnStart;
 
     public PrivacyDialog mPrivacyDialog;
-    public RemoteConfig mRemoteConfig;
     public FreeCashController mFreeCashController;
 
     private EDialogState mDialogState = EDialogState.Nothing;
@@ -70,7 +69,6 @@ public class GameLoader : DRAVATROSingleManager<GameLoader>
 
     private void StartServices()
     {
-        mRemoteConfig.gameObject.SetActive(true);
         DRAVATROInterstitialAdManager.Instance.LoadInterstitial();
         DRAVATRORewardedVideoManager.Instance.LoadVideo();
         if (DRAVATROSingletone<PlayerData>.Instance.AdsEnabled)

@@ -19,7 +19,17 @@ public abstract class WorldTest
 
     protected WorldTest()
     {
+        Restart();
+        string path = Path.Combine(Path.GetTempPath(), "dravatro-tests-" + Environment.ProcessId);
+        if (Directory.Exists(path)) Directory.Delete(path, true);
+        Engine.DataPath = path;
+    }
+
+    /// <summary>As a new start of the program: a new world, with the saved data kept.</summary>
+    protected static void Restart()
+    {
         if (sStatics == null) sStatics = Snapshot();
+        string dataPath = Engine.DataPath;
         Engine.Reset();
         foreach (KeyValuePair<FieldInfo, object> p in sStatics)
         {
@@ -28,9 +38,7 @@ public abstract class WorldTest
             else if (p.Value is ISet<string> s) s.Clear();
             if (!p.Key.IsInitOnly) p.Key.SetValue(null, p.Value);
         }
-        string path = Path.Combine(Path.GetTempPath(), "dravatro-tests-" + Environment.ProcessId);
-        if (Directory.Exists(path)) Directory.Delete(path, true);
-        Engine.DataPath = path;
+        Engine.DataPath = dataPath;
     }
 
     static List<KeyValuePair<FieldInfo, object>> Snapshot()
