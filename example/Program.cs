@@ -81,6 +81,7 @@ public static class Program
                     Call(words[1], words[2], words.Skip(3).ToArray());
                     break;
                 case "wait":
+                    if (words.Length < 2) throw new ArgumentException("usage: wait <seconds>");
                     float seconds = float.Parse(words[1], CultureInfo.InvariantCulture);
                     for (float t = 0; t < seconds && !Engine.QuitRequested; t += FrameTime) Frame();
                     break;
