@@ -73,11 +73,6 @@ public abstract class DRAVATROPurchaseManager
         }
     }
 
-    public bool InventoryLoaded
-    {
-        get { return mInventoryLoaded; }
-    }
-
     public void Initialize()
     {
         if (mInitialized)

@@ -1,7 +1,11 @@
 // Stand-in for Android Native's billing (AndroidInAppPurchaseManager, with UnionAssets.FLE's CEvent)
-// and its AndroidMessage dialog, a billing service and a device that can't be had here.
+// and its AndroidMessage dialog, a billing service and a device that can't be had here. Billing
+// connects and the product details come back, but the store is unpaid: nothing is owned and a
+// purchase fails, unless a test sets Pays or adds to Owned.
 using System;
 using System.Collections.Generic;
+using UnionAssets.FLE;
+using UnityEngine;
 
 namespace UnionAssets.FLE
 {
@@ -36,26 +40,110 @@ public class BillingResult
 
 public class AndroidInventory
 {
-    public bool IsProductPurchased(string SKU) { return false; }
-    public GoogleProductTemplate GetProductDetails(string SKU) { return null; }
+    internal readonly Dictionary<string, GoogleProductTemplate> mProducts = new Dictionary<string, GoogleProductTemplate>();
+
+    public bool IsProductPurchased(string SKU) { return AndroidInAppPurchaseManager.Owned.Contains(SKU); }
+
+    public GoogleProductTemplate GetProductDetails(string SKU)
+    {
+        GoogleProductTemplate product;
+        return mProducts.TryGetValue(SKU, out product) ? product : null;
+    }
 }
 
 public class AndroidInAppPurchaseManager
 {
     static AndroidInAppPurchaseManager sInstance;
+    /// <summary>The skus the player owns (not yet consumed).</summary>
+    public static readonly List<string> Owned = new List<string>();
+    /// <summary>Only a test sets it: then a purchase is paid.</summary>
+    public static bool Pays;
+
+    readonly List<string> mSkus = new List<string>();
+    readonly Dictionary<string, List<Action<CEvent>>> mListeners = new Dictionary<string, List<Action<CEvent>>>();
+    readonly AndroidInventory mInventory = new AndroidInventory();
+
     public static AndroidInAppPurchaseManager instance { get { return sInstance ?? (sInstance = new AndroidInAppPurchaseManager()); } }
-    public bool IsConnectd { get { return false; } }
-    public AndroidInventory inventory { get { return new AndroidInventory(); } }
-    public void addProduct(string SKU) { }
-    public void loadStore(string base64EncodedPublicKey) { }
-    public void retrieveProducDetails() { }
-    public void purchase(string SKU) { }
-    public void consume(string SKU) { }
-    public void addEventListener(string eventName, Action<UnionAssets.FLE.CEvent> handler) { }
-    public void removeEventListener(string eventName, Action<UnionAssets.FLE.CEvent> handler) { }
+    public bool IsConnectd { get; private set; }
+    public AndroidInventory inventory { get { return mInventory; } }
+
+    public void addProduct(string SKU) { mSkus.Add(SKU); }
+
+    public void loadStore(string base64EncodedPublicKey)
+    {
+        Engine.Enqueue(() =>
+        {
+            IsConnectd = true;
+            Dispatch("on_billing_setup_finished", true, null);
+        });
+    }
+
+    public void retrieveProducDetails()
+    {
+        Engine.Enqueue(() =>
+        {
+            foreach (string sku in mSkus)
+            {
+                mInventory.mProducts[sku] = new GoogleProductTemplate { SKU = sku, title = sku, description = sku, price = "0", priceAmountMicros = "0", priceCurrencyCode = "" };
+            }
+            Dispatch("on_retrieve_produc_finished", true, null);
+        });
+    }
+
+    public void purchase(string SKU)
+    {
+        bool paid = Pays;
+        if (paid)
+        {
+            Owned.Add(SKU);
+        }
+        Engine.Enqueue(() => Dispatch("on_product_purchased", paid, SKU));
+    }
+
+    public void consume(string SKU)
+    {
+        bool consumed = Owned.Remove(SKU);
+        Engine.Enqueue(() => Dispatch("on_product_consumed", consumed, SKU));
+    }
+
+    public void addEventListener(string eventName, Action<CEvent> handler)
+    {
+        if (!mListeners.ContainsKey(eventName))
+        {
+            mListeners[eventName] = new List<Action<CEvent>>();
+        }
+        mListeners[eventName].Add(handler);
+    }
+
+    public void removeEventListener(string eventName, Action<CEvent> handler)
+    {
+        if (mListeners.ContainsKey(eventName))
+        {
+            mListeners[eventName].Remove(handler);
+        }
+    }
+
+    void Dispatch(string eventName, bool success, string SKU)
+    {
+        BillingResult result = new BillingResult { isSuccess = success, purchase = SKU == null ? null : new GooglePurchaseTemplate { SKU = SKU } };
+        if (mListeners.ContainsKey(eventName))
+        {
+            foreach (Action<CEvent> handler in mListeners[eventName].ToArray())
+            {
+                handler(new CEvent(eventName, result));
+            }
+        }
+    }
 }
 
 public static class AndroidMessage
 {
-    public static void Create(string title, string message) { UnityEngine.Debug.Log("AndroidMessage: " + title + " - " + message); }
+    /// <summary>Each dialog shown, as "title - message".</summary>
+    public static readonly List<string> Shown = new List<string>();
+
+    public static void Create(string title, string message)
+    {
+        Shown.Add(title + " - " + message);
+        Debug.Log("AndroidMessage: " + title + " - " + message);
+    }
 }
