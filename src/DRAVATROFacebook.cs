@@ -43,6 +43,8 @@ public class DRAVATROFacebook : DRAVATROSingleManager<DRAVATROFacebook> {
     private bool mIsUserDataLoaded = false;
     private bool mIsUserScoreLoaded = false;
     private bool mLogScreenEnabled = true;
+    private const string FACEBOOK_PAGE_ID = "100000000000001";
+    private const string FACEBOOK_PAGE_LINK = "https://www.facebook.com/" + FACEBOOK_PAGE_ID;
     private ISBKScreenLogger mLogger;
     private Dictionary<string, DRAVATROFacebookPlayerInfo> mFriendsFacebookInfo;
     private DRAVATROFacebookPlayerInfo mMyFacebookInfo;
@@ -165,21 +167,48 @@ public class DRAVATROFacebook : DRAVATROSingleManager<DRAVATROFacebook> {
     public void DeleteScore() {
         SPFacebook.instance.DeletePlayerScores();
     }
+    /// <summary>
+    /// Sends an app request to the friends; InviteFriendsResultEvent tells whether it reached anyone.
+    /// </summary>
     public void InviteFriends() {
+        SPFacebook.instance.OnAppRequestCompleteAction += OnAppRequestComplete;
+        SPFacebook.instance.AppRequest("Come and race against me!");
     }
     public event System.Action<bool> LikePageResultEvent;
-    public List<string> UserGrants { get { return new List<string>(); } }
-    public List<DRAVATROFacebookPlayerInfo> AllFacebookInfoSortedList { get { return new List<DRAVATROFacebookPlayerInfo>(); } }
-    public void LikePage() {
+    /// <summary>
+    /// The permissions the login granted.
+    /// </summary>
+    public List<string> UserGrants { get { return SPFacebook.instance.grantedScopes; } }
+    /// <summary>
+    /// The player and the friends, highest score first.
+    /// </summary>
+    public List<DRAVATROFacebookPlayerInfo> AllFacebookInfoSortedList {
+        get {
+            List<DRAVATROFacebookPlayerInfo> list = new List<DRAVATROFacebookPlayerInfo>(GetFriendsInfo().Values);
+            list.Add(GetMyInfo());
+            list.Sort((a, b) => b.PlayerScore.CompareTo(a.PlayerScore));
+            return list;
+        }
     }
+    public void LikePage() {
+        Application.OpenURL(FACEBOOK_PAGE_LINK);
+    }
+    /// <summary>
+    /// Asks Facebook whether the user likes the game's page; LikePageResultEvent gets the answer.
+    /// </summary>
     public void CheckLike() {
+        SPFacebook.instance.OnPageLikeCheckCompleteAction += OnPageLikeChecked;
+        SPFacebook.instance.CheckPageLike(FACEBOOK_PAGE_ID);
     }
     /// <summary>
     /// The data handler is added on each call and removed by OnUserDataLoaded, so one handler is
     /// pending per request. Scores are requested in parallel, and the event fires once both finish,
     /// in either order.
+    /// Friends' data is requested too; their entries and scores fill in as it comes.
     /// </summary>
     public void LoadPlayerInfo() {
+        SPFacebook.instance.OnFriendsDataRequestCompleteAction += OnFriendsDataLoaded;
+        SPFacebook.instance.LoadFriendsData();
         SPFacebook.instance.OnUserDataRequestCompleteAction += OnUserDataLoaded;
         SPFacebook.instance.LoadUserData();
         LoadMyScore();
@@ -312,6 +341,19 @@ public class DRAVATROFacebook : DRAVATROSingleManager<DRAVATROFacebook> {
         } else {
             SPFacebook.instance.userInfo.addEventListener("profile_image_loaded", OnUserProfileImageLoaded);
             SPFacebook.instance.userInfo.LoadProfileImage(FacebookProfileImageSize.square);
+        }
+    }
+    // ---------------------------------------------------------------------------------
+    private void OnAppRequestComplete(FBAppRequestResult result) {
+        SPFacebook.instance.OnAppRequestCompleteAction -= OnAppRequestComplete;
+        if (null != _InviteFriendsResultEvent) {
+            _InviteFriendsResultEvent(result.Error == null && result.Recipients.Count > 0);
+        }
+    }
+    private void OnPageLikeChecked(FB_APIResult result) {
+        SPFacebook.instance.OnPageLikeCheckCompleteAction -= OnPageLikeChecked;
+        if (null != LikePageResultEvent) {
+            LikePageResultEvent(result.IsSucceeded && SPFacebook.instance.IsPageLiked(FACEBOOK_PAGE_ID));
         }
     }
     // ---------------------------------------------------------------------------------
