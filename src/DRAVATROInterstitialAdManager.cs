@@ -73,8 +73,6 @@ public class DRAVATROInterstitialAdManager : DRAVATROSingleManager<DRAVATROInter
     {
         if (!mInitiated) { return; }
         
-        if (!CanShowInterstital()) { return; }
-
         bool anyLoaded = false;
 
         for (int i = 0; i < AdsServiceList.Count; i++)
@@ -91,8 +89,8 @@ public class DRAVATROInterstitialAdManager : DRAVATROSingleManager<DRAVATROInter
 
         if (!anyLoaded)
         {
-            // onDismiss is called directly only when no ad is ready. The early return above skips
-            // it, so a caller waiting for onDismiss is never released.
+            // onDismiss is called directly when no ad is ready, so a caller waiting for it is
+            // released.
             if (onDismiss != null)
             {
                 onDismiss();
