@@ -22,6 +22,8 @@ public static class Program
         string remoteConfig = Option(args, "--remote-config");
         string crossPromotion = Option(args, "--cross-promotion");
         string data = Path.Combine(AppContext.BaseDirectory, "data");
+        // The shipped ad file names its image relative to the data folder.
+        Directory.SetCurrentDirectory(data);
         MenuScene.Build(data, remoteConfig, crossPromotion);
         Console.WriteLine("Saved data: " + Engine.DataPath);
 
