@@ -2,8 +2,18 @@ using UnityEngine;
 
 public class CarUtils : DRAVATROSingleManager<CarUtils>
 {
+    /// <summary>
+    /// A new car at the original's pose that a GhostVehicleController drives; its CarController
+    /// measures its speed but records nothing, and its collider lets trigger zones see it.
+    /// </summary>
     public GameObject CreateReplayCar(GameObject original, string carNodeName)
     {
-        return null;
+        GameObject car = new GameObject(carNodeName);
+        car.transform.position = original.transform.position;
+        car.transform.rotation = original.transform.rotation;
+        car.AddComponent<Collider>();
+        car.AddComponent<GhostVehicleController>();
+        car.AddComponent<CarController>().RecordEnabled = false;
+        return car;
     }
 }
