@@ -36,6 +36,19 @@ public class FreeCashTests : MenuTest
     }
 
     [Fact]
+    public void EveryWatchedVideoPaysTheBonus()
+    {
+        Engine.Run(1f);
+        Menu.OnWatchVideoButtonClicked();
+        Engine.Run(4f);
+        Assert.Equal(Config.FreeCash.WatchVideoBonus, Data.Cash);
+        Engine.Run(1f);
+        Menu.OnWatchVideoButtonClicked();
+        Engine.Run(4f);
+        Assert.Equal(2 * Config.FreeCash.WatchVideoBonus, Data.Cash);
+    }
+
+    [Fact]
     public void CloseHidesStopsTheRefreshAndBringsTheBannerBack()
     {
         Menu.FadeIn(0f, 0f, null);
