@@ -154,7 +154,7 @@ public static class Program
     {
         foreach (GameObject go in Engine.GameObjects.Where(o => o.activeInHierarchy && o.transform.parent == null))
         {
-            Print(go.transform, 0);
+            if (go.GetComponentsInChildren<UIWidget>().Any(w => w.gameObject.activeInHierarchy)) Print(go.transform, 0);
         }
         foreach (string label in Engine.GuiLabels) Console.WriteLine("GUI label: " + label);
         foreach (string button in Engine.GuiButtons) Console.WriteLine("GUI button: " + button);
