@@ -297,6 +297,9 @@ public class DRAVATROFacebook : DRAVATROSingleManager<DRAVATROFacebook> {
         if (null != _PlayerConnectionResultEvent) {
             _PlayerConnectionResultEvent(mIsLogIn);
         }
+        if (mIsLogIn) {
+            LoadPlayerInfo();
+        }
     }
     // ---------------------------------------------------------------------------------
     void OnPost(FBResult res) {

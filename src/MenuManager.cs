@@ -2,6 +2,12 @@ public class MenuManager : DRAVATROSingleManager<MenuManager>
 {
     public UIWidget FreeCashAvailable;
 
+    /// <summary>Updates the indicator once the remote config answers.</summary>
+    private void Start()
+    {
+        RemoteConfig.Instance.Retreive((bool ok) => UpdateFreeCashAvailable());
+    }
+
     /// <summary>
     /// Shows the free-cash indicator while the remote config allows free cash and a reward is
     /// still to be had.

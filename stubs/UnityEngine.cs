@@ -356,7 +356,8 @@ namespace UnityEngine
         public virtual int height { get; protected set; }
     }
 
-    /// <summary>Holds the image bytes it was given; PNG sizes are read from the header.</summary>
+    /// <summary>Holds the image bytes it was given; PNG sizes are read from the header. LoadImage
+    /// takes only PNG or JPEG data.</summary>
     public class Texture2D : Texture
     {
         byte[] mBytes = new byte[0];
@@ -369,9 +370,10 @@ namespace UnityEngine
 
         public bool LoadImage(byte[] data)
         {
-            if (data == null || data.Length == 0) return false;
+            bool png = data != null && data.Length >= 4 && data[1] == 'P' && data[2] == 'N' && data[3] == 'G';
+            if (!png && (data == null || data.Length < 2 || data[0] != 0xFF || data[1] != 0xD8)) return false;
             mBytes = data;
-            if (data.Length >= 24 && data[1] == 'P' && data[2] == 'N' && data[3] == 'G')
+            if (png && data.Length >= 24)
             {
                 width = (data[16] << 24) | (data[17] << 16) | (data[18] << 8) | data[19];
                 height = (data[20] << 24) | (data[21] << 16) | (data[22] << 8) | data[23];
@@ -775,7 +777,7 @@ namespace UnityEngine
         public static readonly List<Exception> Exceptions = new List<Exception>();
         public static bool QuitRequested;
         public static bool IsEditor;
-        public static string DataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "DRAVATRO");
+        public static string DataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.DoNotVerify), "DRAVATRO");
 
         public static IEnumerable<GameObject> GameObjects { get { return sObjects.ToArray(); } }
 

@@ -106,6 +106,12 @@ public class CoreTests : WorldTest
         Assert.Equal(new[] { "file:///policy.html" }, Engine.OpenedURLs);
 
         dialog.OnCloseButtonClicked();
+        dialog.FadeInUI(0.1f, 0f, null);
+        Engine.Run(0.5f);
+        Assert.True(root.gameObject.activeSelf && dialog.IsOpen());
+        Assert.Equal(1f, root.alpha);
+
+        dialog.OnCloseButtonClicked();
         Assert.Equal(GameLoader.EMenuState.MainMenu, loader.MenuState);
         Engine.Run(0.5f);
         Assert.False(root.gameObject.activeSelf);

@@ -87,14 +87,18 @@ public class CrossPromotionTests : WorldTest
         Assert.Equal(title, mTitle.text);
     }
 
-    [Fact]
-    public void AdWhoseTextureFailsIsNotReadyAndNotShown()
+    [Theory]
+    [InlineData("missing.png")]
+    [InlineData("text.png")]
+    public void AdWhoseTextureFailsIsNotReadyAndNotShown(string image)
     {
-        DRAVATROCrossPromotionUI ui = Scene("https://example.com/game;WEB/missing.png;TITLE;GAME;ABOUT;com.example.game;50;2");
+        DRAVATROCrossPromotionUI ui = Scene("https://example.com/game;WEB/" + image + ";TITLE;GAME;ABOUT;com.example.game;50;2");
+        File.WriteAllText(Path.Combine(Engine.DataPath, "web", "text.png"), "not an image");
         List<bool> loaded = new List<bool>();
         ui.LoadInterstitialAd(loaded.Add);
         Engine.Run(0.1f);
         Assert.Equal(new[] { false }, loaded);
+        Assert.False(File.Exists(Path.Combine(Engine.DataPath, image)));
         ui.ShowInterstitialAd(Vector3.zero);
         Assert.False(mRoot.gameObject.activeSelf);
     }

@@ -70,14 +70,16 @@ public class FacebookTests : MenuTest
         Engine.Step();
         Assert.Equal(new[] { true }, connections);
         Assert.True(fb.IsLogIn);
+        Engine.Step();
+        Assert.Equal(0, loaded);
+        Engine.Run(0.1f);
+        Assert.Equal(1, loaded);
 
         fb.SubmitScore(120);
         Engine.Step();
         fb.LoadPlayerInfo();
         Engine.Step();
-        Assert.Equal(0, loaded);
-        Engine.Step();
-        Assert.Equal(1, loaded);
+        Assert.Equal(2, loaded);
         Assert.Equal("Local Player", fb.GetMyInfo().PlayerName);
         Assert.Equal(120, fb.GetMyInfo().PlayerScore);
         Assert.NotNull(fb.GetMyInfo().ProfileImage);
@@ -88,7 +90,7 @@ public class FacebookTests : MenuTest
         Engine.Step();
         fb.LoadPlayerInfo();
         Engine.Run(0.1f);
-        Assert.Equal(2, loaded);
+        Assert.Equal(3, loaded);
         Assert.Equal(0, fb.GetMyInfo().PlayerScore);
 
         fb.Disconnect();

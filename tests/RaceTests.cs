@@ -40,6 +40,7 @@ public class RaceTests : WorldTest
     public void ReplayPlaysTheCarsAfterTheDelayAndTheCameraFollowsTheFirst()
     {
         List<GameObject> cars = Record(2f, new Vector3(10f, 0f, 0f), new Vector3(0f, 0f, 5f));
+        cars.Insert(1, Make<CarController>("Idle", c => c.RecordEnabled = false).gameObject);
         ReplayManager replay = Replay(new Vector3(10f, 0f, 30f));
         Assert.True(replay.Init(cars, mCamera));
         replay.StartPlaying(1f);

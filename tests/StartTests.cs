@@ -28,9 +28,12 @@ public class StartTests : WorldTest
         Assert.True(inventoryLoaded);
 
         Restart();
-        MenuScene.Build(data);
+        string config = Path.Combine(Engine.DataPath, "config.txt");
+        File.WriteAllText(config, "40;30;30:25;25;25;25:0;1;0;1");
+        MenuScene.Build(data, "file://" + config);
         Engine.Run(0.5f);
         Assert.Null(GameObject.Find("PrivacyRoot"));
+        Assert.Null(GameObject.Find("FreeCashAvailable"));
         Assert.NotNull(GameObject.Find("DRAVATROInterstitialAdManager"));
         Assert.Empty(Engine.Exceptions);
     }
