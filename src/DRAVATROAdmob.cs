@@ -59,7 +59,7 @@ public abstract class DRAVATROAdmob : DRAVATROAdsInterface
         mOnInterstitialLoadAction = onLoad;
 
         // While a request is in flight or an ad is already loaded, no second InterstitialAd is
-        // created.
+        // created; an ad already loaded is reported at once.
         if (mInterstisialsAdRequested)
         {
             return;
@@ -67,6 +67,7 @@ public abstract class DRAVATROAdmob : DRAVATROAdsInterface
 
         if ((mInterstitialAD != null) && (mInterstitialAD.IsLoaded()))
         {
+            if (onLoad != null) { onLoad(true); }
             return;
         }
 

@@ -19,6 +19,7 @@ public class DRAVATROChartboost : DRAVATROAdsInterface
     private bool mRewardedVideoAdRequested;
     private bool mRewardedVideoWatched;
     private bool mReardedVideoDisplayed;
+    private DelayedInvoke mRewardedVideoDisplayedInvoke;
 
     private static DRAVATROChartboost mInstance = null;
 
@@ -33,10 +34,10 @@ public class DRAVATROChartboost : DRAVATROAdsInterface
             return;
         }
 
-        // If an interstitial is already cached, nothing is requested and onLoad is not called
-        // here. Callers must check IsInterstialAdReady themselves.
+        // If an interstitial is already cached, nothing is requested and onLoad hears true at once.
         if (IsInterstialAdReady())
         {
+            if (onLoad != null) { onLoad(true); }
             return;
         }
 
@@ -83,9 +84,9 @@ public class DRAVATROChartboost : DRAVATROAdsInterface
         {
             DRAVATROUtils.Instance.Log("DRAVATROChartboosts Showing Video");
             ChartboostSDK.Chartboost.showRewardedVideo(ChartboostSDK.CBLocation.Default);
-            // The displayed flag is set half a second after showing, as well as in
-            // didDisplayRewardedVideo. A dismiss that arrives before then reports no result.
-            new DelayedInvoke(this, 0.5f, () => 
+            // The displayed flag is set in didDisplayRewardedVideo, or half a second after showing
+            // if that never comes. The dismiss cancels the delayed set.
+            mRewardedVideoDisplayedInvoke = new DelayedInvoke(this, 0.5f, () => 
             {
                 mReardedVideoDisplayed = true;
             });
@@ -137,6 +138,7 @@ public class DRAVATROChartboost : DRAVATROAdsInterface
         ChartboostSDK.Chartboost.didCacheRewardedVideo += didCacheRewardedVideo;
         ChartboostSDK.Chartboost.didDismissRewardedVideo += didDismissRewardedVideo;
         ChartboostSDK.Chartboost.didCompleteRewardedVideo += didCompleteRewardedVideo;
+        ChartboostSDK.Chartboost.didDisplayRewardedVideo += didDisplayRewardedVideo;
     }
 
     private void ClearEvents()
@@ -150,6 +152,7 @@ public class DRAVATROChartboost : DRAVATROAdsInterface
         ChartboostSDK.Chartboost.didCacheRewardedVideo -= didCacheRewardedVideo;
         ChartboostSDK.Chartboost.didDismissRewardedVideo -= didDismissRewardedVideo;
         ChartboostSDK.Chartboost.didCompleteRewardedVideo -= didCompleteRewardedVideo;
+        ChartboostSDK.Chartboost.didDisplayRewardedVideo -= didDisplayRewardedVideo;
     }
 
 
@@ -200,10 +203,6 @@ public class DRAVATROChartboost : DRAVATROAdsInterface
         ThrowOnRewardedVideoLoadEvent(true);
     }
 
-    /// <summary>
-    /// Not subscribed in SubscribeEvents, so the delayed set in ShowRewardedVideoAd is what marks a
-    /// rewarded video as displayed.
-    /// </summary>
     void didDisplayRewardedVideo(ChartboostSDK.CBLocation location)
     {
         DRAVATROUtils.Instance.Log("DRAVATROChartboosts.didDisplayRewardedVideo: " + location);
@@ -230,9 +229,10 @@ public class DRAVATROChartboost : DRAVATROAdsInterface
                 ThrowOnRewardedVideoWatchedEvent(false);
             }
         }
-        // Reset on every dismiss, so the next video starts clean. The watched flag is reset only
-        // on a successful result.
+        // Both flags are reset on every dismiss, so the next video starts clean.
+        if (mRewardedVideoDisplayedInvoke != null) { mRewardedVideoDisplayedInvoke.Cancel(); }
         mReardedVideoDisplayed = false;
+        mRewardedVideoWatched = false;
     }
 
     void didCompleteRewardedVideo(ChartboostSDK.CBLocation location, int reward)

@@ -38,6 +38,7 @@ public class DRAVATROCrossPromotion : DRAVATROSingleManager<DRAVATROCrossPromoti
     {
         if (IsInterstialAdReady())
         {
+            if (onLoad != null) { onLoad(true); }
             return;
         }
 
@@ -213,8 +214,8 @@ public class DRAVATROCrossPromotion : DRAVATROSingleManager<DRAVATROCrossPromoti
     }
 
     /// <summary>
-    /// Whichever comes first wins, the coroutine or the timeout. If the download finishes after the
-    /// timeout, onDone runs a second time.
+    /// Whichever comes first wins, the coroutine or the timeout. A download that finishes after the
+    /// timeout is dropped.
     /// </summary>
     private void ParseAdFile(Action<AdData> onDone, float timeOut = 10)
     {
@@ -225,6 +226,7 @@ public class DRAVATROCrossPromotion : DRAVATROSingleManager<DRAVATROCrossPromoti
         {
             if (!mAdFileParseFinished && onDone != null)
             {
+                mAdFileParseFinished = true;
                 onDone(new AdData());
             }
         });
@@ -238,6 +240,8 @@ public class DRAVATROCrossPromotion : DRAVATROSingleManager<DRAVATROCrossPromoti
         AdData addata = new AdData(); 
 
         yield return StartCoroutine(new WWWRequest(www));
+
+        if (mAdFileParseFinished) { yield break; }
 
         // The ad file is one line of eight fields separated by ';'. Empty fields are dropped,
         // which shifts every later field one place left.

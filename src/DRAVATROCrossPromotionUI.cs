@@ -29,6 +29,7 @@ public class DRAVATROCrossPromotionUI : DRAVATROAdsInterface
     { 
         if (IsInterstialAdReady())
         {
+            if (onLoad != null) { onLoad(true); }
             return;
         }
 

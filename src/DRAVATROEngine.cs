@@ -62,9 +62,8 @@ public class ReplayManager : DRAVATROSingleManager<ReplayManager>
                 }
                 items.CopyTo(this.CameraPoints, 0);
             }
-            // Replay vehicle 0 is the one the camera follows; this assumes CreateVehicles added at
-            // least one car.
-            this.mReplayVehicleCarController = this.mReplayVehiclesList[0].GetComponent<CarController>();
+            // Replay vehicle 0 is the one the camera follows, when CreateVehicles added a car.
+            this.mReplayVehicleCarController = this.mInitiated ? this.mReplayVehiclesList[0].GetComponent<CarController>() : null;
             this.mCamera = camera;
             this.mCameraIndex = 0;
         }

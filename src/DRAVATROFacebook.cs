@@ -59,7 +59,7 @@ public class DRAVATROFacebook : DRAVATROSingleManager<DRAVATROFacebook> {
             if (null != _PlayerConnectionResultEvent) {
                 System.Delegate[] aInvocationList = _PlayerConnectionResultEvent.GetInvocationList();
                 foreach (System.Delegate delegateFunction in aInvocationList) {
-                    if (delegateFunction == value) {
+                    if (delegateFunction.Equals(value)) {
                         isSameActionExist = true;
                     }
                 }
@@ -80,7 +80,7 @@ public class DRAVATROFacebook : DRAVATROSingleManager<DRAVATROFacebook> {
             if (null != _InviteFriendsResultEvent) {
                 System.Delegate[] aInvocationList = _InviteFriendsResultEvent.GetInvocationList();
                 foreach (System.Delegate delegateFunction in aInvocationList) {
-                    if (delegateFunction == value) {
+                    if (delegateFunction.Equals(value)) {
                         isSameActionExist = true;
                     }
                 }
@@ -100,7 +100,7 @@ public class DRAVATROFacebook : DRAVATROSingleManager<DRAVATROFacebook> {
             if (null != _PlayerInfoLoadedEvent) {
                 System.Delegate[] aInvocationList = _PlayerInfoLoadedEvent.GetInvocationList();
                 foreach (System.Delegate delegateFunction in aInvocationList) {
-                    if (delegateFunction == value) {
+                    if (delegateFunction.Equals(value)) {
                         isSameActionExist = true;
                     }
                 }

@@ -152,8 +152,7 @@ public class DRAVATROHeyzapp : DRAVATROAdsInterface
                 mOnInterstitialLoadAction = null;
             }
 
-            // An empty state is treated as a failed interstitial fetch.
-            if (adState.Equals(string.Empty))
+            if (adState.Equals("fetch_failed"))
             {
                 mInterstisialsAdRequested = false;
                 if (mOnInterstitialLoadAction != null) { mOnInterstitialLoadAction(false); }

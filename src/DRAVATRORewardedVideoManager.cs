@@ -43,11 +43,7 @@ public class DRAVATRORewardedVideoManager : DRAVATROSingleManager<DRAVATROReward
 
     void OnDestroy()
     {
-        // Handlers are subscribed in Awake but only removed here once the config has arrived, so a
-        // manager destroyed before that stays subscribed.
-        if (!mInitiated)
-            return;
-
+        // Handlers subscribed in Awake are removed here, whether or not the config has arrived.
         DRAVATROAdmob.Instance.OnRewardedVideoLoadEvent -= OnVideoLoaded;
         DRAVATROUnityAds.Instance.OnRewardedVideoLoadEvent -= OnVideoLoaded;
         DRAVATROChartboost.Instance.OnRewardedVideoLoadEvent -= OnVideoLoaded;
@@ -179,10 +175,11 @@ public class DRAVATRORewardedVideoManager : DRAVATROSingleManager<DRAVATROReward
             }
         }
 
-        if (mVideoWathced != null)
-            mVideoWathced(wathced);
-
-        // Cleared so a result from a later show does not reach an old callback.
+        // Cleared before the call so a result from a later show does not reach an old callback,
+        // and a callback that shows another video keeps the new one.
+        Action<bool> videoWathced = mVideoWathced;
         mVideoWathced = null;
+        if (videoWathced != null)
+            videoWathced(wathced);
     }
 }

@@ -164,8 +164,9 @@ public class FreeCashController: MonoBehaviour
         }
 
         // The like reward is granted 2 seconds after the page opens, without any check that the
-        // page was actually liked.
+        // page was actually liked, unless an earlier tap's grant came first.
         new DelayedInvoke(this, 2f, () => {
+        if (DRAVATROSingletone<PlayerData>.Instance.FreeCashLikedFB) { return; }
         DRAVATROSingletone<PlayerData>.Instance.FreeCashLikedFB = true;
         DRAVATROSingletone<PlayerData>.Instance.Cash += Config.FreeCash.LikeFBPageBonus;
         if (this.OnCashChangedEvent != null)

@@ -135,8 +135,8 @@ public class PlayerPrefsCryp
         try
         {
             // The value is written with the current culture's format, and GetFloat parses with the
-            // current culture too. A value saved under one culture may fail to parse under another
-            // and fall back to the default.
+            // current culture too, without thousands separators. A value saved under one culture
+            // may fail to parse under another and fall back to the default.
             string v = value.ToString();
             string text = Cryp.Encrypt(v, password);
             PlayerPrefs.SetString(name, text);
@@ -169,7 +169,7 @@ public class PlayerPrefsCryp
                 string text = PlayerPrefs.GetString(name, v);
                 string text2 = Cryp.Decrypt(text, password, v);
                 float num = defaultValue;
-                bool flag = float.TryParse(text2, out num);
+                bool flag = float.TryParse(text2, System.Globalization.NumberStyles.Float, null, out num);
                 if (flag)
                 {
                     floatCache.Add(name, num);

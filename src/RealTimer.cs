@@ -31,7 +31,7 @@ public class RealTimer
 				this.mAutoStart = false;
 				this.mStart = start;
 				this.mValue = 0;
-				this.mHiddenValue = 0;
+				this.mHiddenValue = Time.realtimeSinceStartup;
 		}
 
 		public string Name {

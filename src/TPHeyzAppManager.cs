@@ -58,6 +58,9 @@ public class TPHeyzAppManager {
 	        	}
 	        	if (adState.Equals ("hide")) {
 	        		//track ad closeded event
+					if (OnInterstitialClosedEvent != null){
+						OnInterstitialClosedEvent();
+					}
 	        	}
 	        	if (adState.Equals ("click")) {
 	          	  //track ad clicked event
@@ -72,10 +75,9 @@ public class TPHeyzAppManager {
 						OnInterstitialLoadEvent(true);
 					}
 	        	}
-	        	// This branch fires only when the SDK reports an empty state string; it is the
-	        	// only path that raises OnInterstitialLoadEvent(false), since "failed" here does
+	        	// The only path that raises OnInterstitialLoadEvent(false), since "failed" here does
 	        	// nothing.
-	        	if (adState.Equals ("")) {  //aqui quando e fetch_failed mudei de bloco
+	        	if (adState.Equals ("fetch_failed")) {  //aqui quando e fetch_failed mudei de bloco
 					LogToScreen("HZ Intertitial Ad fetch_failed", 1);
 					mInterstisialsAdRequested = false;
 					if (OnInterstitialLoadEvent != null){

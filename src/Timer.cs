@@ -92,6 +92,7 @@ public class Timer
 	/// </summary>
 	public void Stop ()
 	{
+		mPaused = false;
 		mStart = false;
 	}
 	

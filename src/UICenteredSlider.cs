@@ -82,7 +82,7 @@ public class UICenteredSlider : UISlider {
 			_mSnapToThumb = true;
 			_mDontLerpToTarget = true;
 			
-			value = mOffset + ScreenToValue(UICamera.lastTouchPosition);
+			value = ScreenToValue(UICamera.lastTouchPosition);
 		}
 		else if(!_mSnapToThumb) {
 			_mDontLerpToTarget = false;
@@ -117,9 +117,8 @@ public class UICenteredSlider : UISlider {
 		float diff = Mathf.Abs(start - end);
 		
 		// Dividing by the remaining distance makes the step rate scale inversely with it, so a
-		// short gap closes in about as much time as a long one. If start equals end, diff is zero
-		// and the division yields infinity or NaN.
-		_mLerpIterator += Time.deltaTime * maxTime / diff;
+		// short gap closes in about as much time as a long one. At the target there is no step.
+		if (diff > 0f) _mLerpIterator += Time.deltaTime * maxTime / diff;
 		return Mathf.Lerp(start, end, _mLerpIterator);
 	}
 }

@@ -34,6 +34,7 @@ namespace ChartboostSDK
         public static event Action<CBLocation> didDisplayInterstitial;
         public static event Action<CBLocation, CBImpressionError> didFailToLoadRewardedVideo;
         public static event Action<CBLocation> didCacheRewardedVideo;
+        public static event Action<CBLocation> didDisplayRewardedVideo;
         public static event Action<CBLocation> didDismissRewardedVideo;
         public static event Action<CBLocation, int> didCompleteRewardedVideo;
 
@@ -76,18 +77,22 @@ namespace ChartboostSDK
             });
         }
 
-        /// <summary>The video plays from the next frame; it completes, then is dismissed.</summary>
+        /// <summary>The video is displayed on the next frame; it completes, then is dismissed.</summary>
         public static void showRewardedVideo(CBLocation location)
         {
             if (!sHasRewardedVideo) return;
             sHasRewardedVideo = false;
             bool early = CloseVideoEarly;
-            Engine.Enqueue(() => Engine.Schedule(early ? EarlyCloseSeconds : PlaySeconds, () =>
+            Engine.Enqueue(() =>
             {
-                if (!early && didCompleteRewardedVideo != null) didCompleteRewardedVideo(location, 0);
-                if (didDismissRewardedVideo != null) didDismissRewardedVideo(location);
-                if (sAutoCacheAds) cacheRewardedVideo(location);
-            }));
+                if (didDisplayRewardedVideo != null) didDisplayRewardedVideo(location);
+                Engine.Schedule(early ? EarlyCloseSeconds : PlaySeconds, () =>
+                {
+                    if (!early && didCompleteRewardedVideo != null) didCompleteRewardedVideo(location, 0);
+                    if (didDismissRewardedVideo != null) didDismissRewardedVideo(location);
+                    if (sAutoCacheAds) cacheRewardedVideo(location);
+                });
+            });
         }
 
         public static bool hasRewardedVideo(CBLocation location) { return sHasRewardedVideo; }

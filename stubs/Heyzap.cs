@@ -1,6 +1,6 @@
 // Stand-in for the Heyzap plugin (namespace Heyzap), an ad service that can't be had here.
-// A fetch fills on a later frame and tells the display listener "available" (a failed fetch: ""
-// for an interstitial, "fetch_failed" for an incentivized video); a shown ad sends "show" on the
+// A fetch fills on a later frame and tells the display listener "available" (a failed fetch:
+// "fetch_failed"); a shown ad sends "show" on the
 // next frame and "hide" after a few seconds (a video first sends its result), and must be fetched
 // again. HeyzapAds.NoFill makes fetches fail; HeyzapAds.CloseVideoEarly ends a video incomplete.
 using System;
@@ -38,7 +38,7 @@ namespace Heyzap
             Engine.Enqueue(() =>
             {
                 if (!HeyzapAds.NoFill) sAvailable.Add(tag);
-                Tell(HeyzapAds.NoFill ? string.Empty : "available", tag);
+                Tell(HeyzapAds.NoFill ? "fetch_failed" : "available", tag);
             });
         }
 

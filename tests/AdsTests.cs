@@ -196,6 +196,15 @@ public class AdsTests : WorldTest
             Assert.Equal(new[] { !early, !early, !early, !early }, results);
             results.Clear();
         }
+
+        // Game time held while the video plays, as when the app pauses on a device.
+        Chartboost.CloseVideoEarly = false;
+        Time.timeScale = 0f;
+        DRAVATROChartboost.Instance.LoadRewardedVideoAd();
+        Engine.Run(0.1f);
+        DRAVATROChartboost.Instance.ShowRewardedVideoAd();
+        Engine.Run(3.2f);
+        Assert.Equal(new[] { true }, results);
     }
 
     [Fact]
@@ -225,6 +234,7 @@ public class AdsTests : WorldTest
         List<string> events = new List<string>();
         TPHeyzAppManager.OnInterstitialLoadEvent += ok => events.Add("load " + ok);
         TPHeyzAppManager.OnInterstitialOpenedEvent += () => events.Add("opened");
+        TPHeyzAppManager.OnInterstitialClosedEvent += () => events.Add("closed");
         TPHeyzAppManager.OnIncentivizedVideoLoadEvent += ok => events.Add("video " + ok);
         TPHeyzAppManager.OnIncentivizedVideoAdCompleted += () => events.Add("completed");
         return events;
@@ -244,7 +254,7 @@ public class AdsTests : WorldTest
         TPHeyzAppManager.ShowInterstitialAd();
         TPHeyzAppManager.ShowIncentivizedVideoAd();
         Engine.Run(3.2f);
-        Assert.Equal(new[] { "load True", "video True", "opened", "completed" }, events);
+        Assert.Equal(new[] { "load True", "video True", "opened", "closed", "completed" }, events);
 
         TPHeyzAppManager.LoadInterstitialAd();
         Engine.Step();

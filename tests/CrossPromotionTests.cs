@@ -48,6 +48,8 @@ public class CrossPromotionTests : WorldTest
         DRAVATROCrossPromotionUI.Instance.LoadInterstitialAd(loaded.Add);
         Engine.Run(0.1f);
         Assert.Equal(new[] { true }, loaded);
+        ui.LoadInterstitialAd(loaded.Add);
+        Assert.Equal(new[] { true, true }, loaded);
 
         ui.ShowInterstitialAd(Vector3.zero);
         Engine.Run(0.3f);

@@ -109,6 +109,8 @@ public class FacebookTests : MenuTest
         Service.scores["f1"] = 300;
         Service.scores["f2"] = 50;
         Service.scores["local-user"] = 100;
+        int connected = 0;
+        Fb.PlayerConnectedResult += c => connected++;
 
         Fb.FadeInFacebookMenuRoot(0.3f, 0f, null);
         Assert.True(On(Fb.FacebookMenuRoot));
@@ -123,6 +125,7 @@ public class FacebookTests : MenuTest
         Assert.True(On(Fb.ConnectedWidget));
         Assert.False(On(Fb.DisConnectedWidget));
         Assert.Equal("Log out", Fb.LoginLabel.text);
+        Assert.Equal(1, connected);
 
         Fb.FadeOutFacebookMenuRoot(0.3f, 0f, null);
         Engine.Run(0.5f);
@@ -141,6 +144,10 @@ public class FacebookTests : MenuTest
         Assert.False(On(Fb.ConnectedWidget));
         Assert.False(DRAVATROFacebook.Instance.IsLogIn);
         Assert.False(Data.ConnectedToFacebook);
+        DRAVATROFacebook.Instance.Connect();
+        Engine.Run(0.1f);
+        Assert.True(On(Fb.DisConnectedWidget));
+        Assert.Equal(2, connected);
     }
 
     [Fact]

@@ -136,6 +136,12 @@ public class FreeCashTests : MenuTest
         Engine.Run(3.1f);
         Assert.Equal("fb://page/100000000000001", Engine.OpenedURLs.Last());
         Assert.Equal(10000, Data.Cash);
+
+        Data.FreeCashLikedFB = false;
+        Menu.OnFacebookLikeButtonCliked();
+        Menu.OnFacebookLikeButtonCliked();
+        Engine.Run(3.1f);
+        Assert.Equal(15000, Data.Cash);
     }
 
     [Fact]

@@ -276,7 +276,10 @@ public class RaceTests : WorldTest
     {
         UIWidget background = Make<UIWidget>("Background");
         UICenteredSlider slider = Make<UICenteredSlider>("Slider", s => { s.backgroundWidget = background; s.value = 0.5f; });
+        Time.timeScale = 0f;
         Engine.Step();
+        Assert.Equal(0.5f, slider.value);
+        Time.timeScale = 1f;
         UIEventListener touch = UIEventListener.Get(slider.gameObject);
         UICamera.lastTouchPosition = new Vector2(40f, 0f);
         touch.OnPress(true);

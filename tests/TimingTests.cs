@@ -34,18 +34,29 @@ public class TimingTests : WorldTest
         timer.Stop();
         timer.Start();
         Assert.Equal(1f, timer.Value);
+
+        Engine.Step(0.4f);
+        timer.Tick();
+        timer.Pause();
+        timer.Stop();
+        timer.Start();
+        Assert.Equal(1f, timer.Value);
     }
 
     [Fact]
     public void ZeroTimeScaleStopsTimerButNotRealTimer()
     {
+        Engine.Step(0.2f);
         Timer timer = new Timer(0.1f, true, "t");
         RealTimer real = new RealTimer(0.1f, false, "r");
         real.Start();
+        RealTimer started = new RealTimer(0.1f, true, "s");
+        Assert.False(started.Tick());
         Time.timeScale = 0f;
         Engine.Step(0.2f);
         Assert.False(timer.Tick());
         Assert.True(real.Tick());
+        Assert.True(started.Tick());
         Assert.False(real.IsRunning);
     }
 
