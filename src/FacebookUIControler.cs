@@ -29,14 +29,12 @@ public class FacebookUIControler : DRAVATROSingleManager<FacebookUIControler>
 
     public void FadeInFacebookMenuRoot(float time, float delay, System.Action onComplete)
     {
-        bool isLogIn = true;
-
         LogToScreen("DRAVATROFacebook.Instance.IsLogIn : " + DRAVATROFacebook.Instance.IsLogIn.ToString());
 
         this.Show();
         // The widgets are set from the current login state before subscribing, so the menu is
         // correct even if no connection event arrives.
-        this.OnPlayerFacebookConnectionResult(DRAVATROFacebook.Instance.IsLogIn == isLogIn);
+        this.OnPlayerFacebookConnectionResult(DRAVATROFacebook.Instance.IsLogIn);
 
         // These handlers are added again on every fade in and removed only on disconnect or
         // destroy, so reopening the menu can stack duplicate subscriptions.
@@ -262,10 +260,8 @@ public class FacebookUIControler : DRAVATROSingleManager<FacebookUIControler>
 
     private void OnPlayerFacebookConnectionResult(bool connected)
     {
-        bool isConnected = true;
-
         // Exactly one of the two widgets is active at any time.
-        this.ConnectedWidget.gameObject.SetActive(connected == isConnected);
+        this.ConnectedWidget.gameObject.SetActive(connected);
         this.DisConnectedWidget.gameObject.SetActive(!connected);
 
         DRAVATROSingletone<PlayerData>.Instance.ConnectedToFacebook = connected;
@@ -350,7 +346,7 @@ public class FacebookUIControler : DRAVATROSingleManager<FacebookUIControler>
                     DRAVATROFacebook.DRAVATROFacebookPlayerInfo friendInfo = _friendsInfos[i];
 
                     this.Names[i].text = friendInfo.PlayerName;
-                    this.Scores[i].text = friendInfo.PlayerScore.ToString(); ;
+                    this.Scores[i].text = friendInfo.PlayerScore.ToString();
 
 
 

@@ -74,8 +74,7 @@ public class Pulser
 
 		public bool IsRunning {
 				get {
-						bool IsRunning = true;
-						return mStart == IsRunning;
+						return mStart;
 				}
 		}
 

@@ -67,8 +67,7 @@ public class RealTimer
 
 		public bool IsRunning {
 				get {
-						bool isRunning = true;
-						return this.mStart == isRunning;
+						return this.mStart;
 				}
 		}
 

@@ -56,15 +56,13 @@ public class Timer
 	
 	public bool IsRunning {
 		get {
-			bool retVal = true;
-			return (mStart == retVal);
+			return mStart;
 		}
 	}
 	
 	public bool IsPaused {
 		get {
-			bool retVal = true;
-			return (mPaused == retVal);
+			return mPaused;
 		}
 	}
 	#endregion
