@@ -9,7 +9,7 @@ using UnityEngine;
 public class RealTimer
 {
 		float mValue;
-		float mHiddenValue;
+		float mStartTime;
 		float mInterval;
 		bool mAutoStart;
 		bool mStart;
@@ -21,7 +21,7 @@ public class RealTimer
 				this.mAutoStart = false;
 				this.mStart = false;
 				this.mValue = 0;
-				this.mHiddenValue = 0;
+				this.mStartTime = 0;
 		}
 
 		public RealTimer (float interval, bool start, string name)
@@ -31,7 +31,7 @@ public class RealTimer
 				this.mAutoStart = false;
 				this.mStart = start;
 				this.mValue = 0;
-				this.mHiddenValue = Time.realtimeSinceStartup;
+				this.mStartTime = Time.realtimeSinceStartup;
 		}
 
 		public string Name {
@@ -75,7 +75,7 @@ public class RealTimer
 		{
 				// Calling Start while running is ignored, so the baseline is not moved.
 				if (!this.mStart) {
-						this.mHiddenValue = Time.realtimeSinceStartup;
+						this.mStartTime = Time.realtimeSinceStartup;
 						this.mValue = 0;
 						this.mStart = true;
 				}
@@ -104,13 +104,13 @@ public class RealTimer
 				if (this.mStart) {
 						// Value is always recomputed from the baseline, overwriting what Reset
 						// set.
-						this.mValue = Time.realtimeSinceStartup - this.mHiddenValue;
+						this.mValue = Time.realtimeSinceStartup - this.mStartTime;
 						if (this.mValue >= this.mInterval) {
 								if (this.mAutoStart) {
 										this.mValue = 0;
 										// The new baseline is the current time, so any time past
 										// the interval is dropped.
-										this.mHiddenValue = Time.realtimeSinceStartup;
+										this.mStartTime = Time.realtimeSinceStartup;
 										this.mStart = true;
 								} else {
 										this.mStart = false;
