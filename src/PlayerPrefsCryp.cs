@@ -62,15 +62,14 @@ public class PlayerPrefsCryp
                 string text = PlayerPrefs.GetString(name, v);
                 // The default's text is passed to Decrypt as well, so a failed decrypt can still
                 // parse back to defaultValue.
-                string text2 = Cryp.Decrypt(text, password, v);
-                long num = defaultValue;
-                bool flag = long.TryParse(text2, out num);
+                string decrypted = Cryp.Decrypt(text, password, v);
+                long value = defaultValue;
                 // A value that will not parse is not cached, so every later call decrypts again
                 // and returns defaultValue.
-                if (flag)
+                if (long.TryParse(decrypted, out value))
                 {
-                    longCache.Add(name, num);
-                    return num;
+                    longCache.Add(name, value);
+                    return value;
                 }
             }
             catch
@@ -114,13 +113,12 @@ public class PlayerPrefsCryp
             try
             {
                 string text = PlayerPrefs.GetString(name, v);
-                string text2 = Cryp.Decrypt(text, password, v);
-                int num = defaultValue;
-                bool flag = int.TryParse(text2, out num);
-                if (flag)
+                string decrypted = Cryp.Decrypt(text, password, v);
+                int value = defaultValue;
+                if (int.TryParse(decrypted, out value))
                 {
-                    intCache.Add(name, num);
-                    return num;
+                    intCache.Add(name, value);
+                    return value;
                 }
             }
             catch
@@ -167,13 +165,12 @@ public class PlayerPrefsCryp
             try
             {
                 string text = PlayerPrefs.GetString(name, v);
-                string text2 = Cryp.Decrypt(text, password, v);
-                float num = defaultValue;
-                bool flag = float.TryParse(text2, System.Globalization.NumberStyles.Float, null, out num);
-                if (flag)
+                string decrypted = Cryp.Decrypt(text, password, v);
+                float value = defaultValue;
+                if (float.TryParse(decrypted, System.Globalization.NumberStyles.Float, null, out value))
                 {
-                    floatCache.Add(name, num);
-                    return num;
+                    floatCache.Add(name, value);
+                    return value;
                 }
             }
             catch
@@ -190,8 +187,8 @@ public class PlayerPrefsCryp
     {
         try
         {
-            string value2 = Cryp.Encrypt(value, password);
-            PlayerPrefs.SetString(name, value2);
+            string encrypted = Cryp.Encrypt(value, password);
+            PlayerPrefs.SetString(name, encrypted);
         }
         catch
         {
@@ -209,8 +206,7 @@ public class PlayerPrefsCryp
             try
             {
                 string text = PlayerPrefs.GetString(name, defaultValue);
-                string text2 = Cryp.Decrypt(text, password, defaultValue);
-                return text2;
+                return Cryp.Decrypt(text, password, defaultValue);
             }
             catch
             {
