@@ -235,8 +235,7 @@ public class DRAVATROCrossPromotion : DRAVATROSingleManager<DRAVATROCrossPromoti
 
     private IEnumerator ParseAdFileCoroutine(Action<AdData> done)
     {
-        WWW www = null;
-        www = new WWW(mAdFileLink);  
+        WWW www = new WWW(mAdFileLink);
         AdData addata = new AdData(); 
 
         yield return StartCoroutine(new WWWRequest(www));
@@ -249,7 +248,7 @@ public class DRAVATROCrossPromotion : DRAVATROSingleManager<DRAVATROCrossPromoti
         {
             if (string.IsNullOrEmpty(www.error) && www.bytesDownloaded > 0)
             { 
-                bool ok1 = false;
+                bool allFieldsParsed = false;
 
                 string text = www.text;
 
@@ -304,7 +303,7 @@ public class DRAVATROCrossPromotion : DRAVATROSingleManager<DRAVATROCrossPromoti
                                                             // valid invariant-culture integers. Otherwise the
                                                             // fields read so far are still passed on, but
                                                             // unflagged.
-                                                            ok1 = true;
+                                                            allFieldsParsed = true;
                                                         }
                                                     }
                                                 }
@@ -320,7 +319,7 @@ public class DRAVATROCrossPromotion : DRAVATROSingleManager<DRAVATROCrossPromoti
 
                 mAdFileParseFinished = true;
 
-                if (ok1)
+                if (allFieldsParsed)
                 {
                     addata.IsParsed = true; 
                 }

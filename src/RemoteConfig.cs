@@ -191,7 +191,7 @@ public class RemoteConfig : DRAVATROSingleManager<RemoteConfig>
 		this.mOnReady += done;
 		this.mIsFinished = false;
 		this.mIsRetreived = false;
-		base.StartCoroutine(this.Coroutine1());
+		base.StartCoroutine(this.DownloadCoroutine());
 		// On timeout, done gets false but stays subscribed. If the download finishes later, done
 		// is called a second time with the real result.
 		new DelayedInvoke(this, timeOut, delegate
@@ -208,7 +208,7 @@ public class RemoteConfig : DRAVATROSingleManager<RemoteConfig>
 	/// ';'. Example: "40;30;30:25;25;25;25:1;0;0;1" gives interstitial weights 40/30/30, rewarded
 	/// 25 each, and flags true, false, false, true.
 	/// </summary>
-	private IEnumerator Coroutine1()
+	private IEnumerator DownloadCoroutine()
 	{
 		WWW www = new WWW(rrdadsan);
 		yield return StartCoroutine(new WWWRequest(www));
@@ -225,9 +225,9 @@ public class RemoteConfig : DRAVATROSingleManager<RemoteConfig>
 				int _chartboostRewarded = 25;
 				int _heyzapRewarded = 25;
 				int _unityAdsRewarded = 25;
-				bool ok1 = false;
-				bool ok2 = false;
-				bool ok3 = false;
+				bool interstitialsParsed = false;
+				bool rewardedParsed = false;
+				bool flagsParsed = false;
 				string txt = www.text;
 				if (!string.IsNullOrEmpty(txt))
 				{
@@ -258,7 +258,7 @@ public class RemoteConfig : DRAVATROSingleManager<RemoteConfig>
 											if (int.TryParse(values[2], NumberStyles.Integer, CultureInfo.InvariantCulture, out value))
 											{
 												_heyzapInterstitial = value;
-												ok1 = true;
+												interstitialsParsed = true;
 											}
 										}
 									}
@@ -294,7 +294,7 @@ public class RemoteConfig : DRAVATROSingleManager<RemoteConfig>
 														if (int.TryParse(values[3], NumberStyles.Integer, CultureInfo.InvariantCulture, out value))
 														{
 															_unityAdsRewarded = value;
-															ok2 = true;
+															rewardedParsed = true;
 														}
 													}
 												}
@@ -310,8 +310,8 @@ public class RemoteConfig : DRAVATROSingleManager<RemoteConfig>
 								{
 									int value = 0;
 									// Unlike the weights, each flag is set as soon as it parses,
-									// even if a later flag in the group fails. ok3 only affects
-									// mIsRetreived.
+									// even if a later flag in the group fails. flagsParsed only
+									// affects mIsRetreived.
 									if (int.TryParse(values[0], NumberStyles.Integer, CultureInfo.InvariantCulture, out value))
 									{
 										if (value > 0)
@@ -361,7 +361,7 @@ public class RemoteConfig : DRAVATROSingleManager<RemoteConfig>
 																{
 																	this.mCanContinueWithVideoAd = false;
 																}
-																ok3 = true;
+																flagsParsed = true;
 															}
 														}
 													}
@@ -374,13 +374,13 @@ public class RemoteConfig : DRAVATROSingleManager<RemoteConfig>
 						}
 					}
 				}
-				if (ok1)
+				if (interstitialsParsed)
 				{
 					this.mAdmobInterstitial = _admobInterstitial;
 					this.mChartboostInterstitial = _chartboostInterstitial;
 					this.mHeyzapInterstitial = _heyzapInterstitial;
 				}
-				if (ok2)
+				if (rewardedParsed)
 				{
 					this.mAdmobRewarded = _admobRewarded;
 					this.mChartboostRewarded = _chartboostRewarded;
@@ -389,7 +389,7 @@ public class RemoteConfig : DRAVATROSingleManager<RemoteConfig>
 				}
 				// IsRetrieved is true only when all three groups parsed in full. Groups that did
 				// parse are still applied when it is false.
-				if (ok1 && ok2 && ok3)
+				if (interstitialsParsed && rewardedParsed && flagsParsed)
 				{
 					this.mIsRetreived = true;
 				}
