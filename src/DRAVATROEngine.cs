@@ -36,10 +36,10 @@ public class ReplayManager : DRAVATROSingleManager<ReplayManager>
         int index = 0;
         while (index < this.mOriginalVehiclesList.Count)
         {
-            CarController component = this.mOriginalVehiclesList[index].GetComponent<CarController>();
-            if (component != null)
+            CarController controller = this.mOriginalVehiclesList[index].GetComponent<CarController>();
+            if (controller != null)
             {
-                this.mOriginalVehicleControllersList.Add(component);
+                this.mOriginalVehicleControllersList.Add(controller);
             }
             index++;
         }
@@ -152,7 +152,7 @@ public class ReplayManager : DRAVATROSingleManager<ReplayManager>
 
     private bool CreateVehicles()
     {
-        bool flag = false;
+        bool anyVehicleCreated = false;
         this.mReplayVehiclesList = new List<GameObject>();
         this.mReplayVehicleControllersList = new List<GhostVehicleController>();
         int index = 0;
@@ -164,29 +164,29 @@ public class ReplayManager : DRAVATROSingleManager<ReplayManager>
             {
                 carNodeName = "ReplayOpponentVehicle";
             }
-            GameObject g = DRAVATROSingleManager<CarUtils>.Instance.CreateReplayCar(this.mOriginalVehiclesList[index], carNodeName);
-            GhostVehicleController component = g.GetComponent<GhostVehicleController>();
-            if ((g != null) && (component != null))
+            GameObject replayCar = DRAVATROSingleManager<CarUtils>.Instance.CreateReplayCar(this.mOriginalVehiclesList[index], carNodeName);
+            GhostVehicleController ghostController = replayCar.GetComponent<GhostVehicleController>();
+            if ((replayCar != null) && (ghostController != null))
             {
                 Recording.RecordData currentRecordData = this.mOriginalVehicleControllersList[index].CurrentRecordData;
                 // Vehicles with no recorded frames are skipped, so replay lists can be shorter
                 // than the original list.
                 if ((currentRecordData != null) && (currentRecordData.RecordList.Count > 0))
                 {
-                    g.transform.position = currentRecordData.RecordList[0].mPosition;
-                    g.transform.rotation = currentRecordData.RecordList[0].mRotation;
-                    component.SetVehicleEnable(true);
-                    component.SetRecordData(currentRecordData);
+                    replayCar.transform.position = currentRecordData.RecordList[0].mPosition;
+                    replayCar.transform.rotation = currentRecordData.RecordList[0].mRotation;
+                    ghostController.SetVehicleEnable(true);
+                    ghostController.SetRecordData(currentRecordData);
                     // Replays play at 0.87 of recorded speed.
-                    component.SetPlaySpeed(0.87f);
-                    this.mReplayVehiclesList.Add(g);
-                    this.mReplayVehicleControllersList.Add(component);
-                    flag = true;
+                    ghostController.SetPlaySpeed(0.87f);
+                    this.mReplayVehiclesList.Add(replayCar);
+                    this.mReplayVehicleControllersList.Add(ghostController);
+                    anyVehicleCreated = true;
                 }
             }
             index++;
         }
-        return flag;
+        return anyVehicleCreated;
     }
 
     private void LateUpdate()
@@ -223,9 +223,9 @@ public class ReplayManager : DRAVATROSingleManager<ReplayManager>
         float magnitude = (this.mReplayVehiclesList[0].transform.position - this.mCamera.transform.position).magnitude;
         // Field of view shrinks with distance to keep the car a similar size on screen: with
         // coefficient 600, a car 60 m away gives 10 degrees, clamped to the min and max.
-        float num3 = this.mFovCoeff / magnitude;
-        num3 = Mathf.Clamp(num3, this.mMinFov, this.mMaxFov);
-        this.mCamera.fieldOfView = num3;
+        float fieldOfView = this.mFovCoeff / magnitude;
+        fieldOfView = Mathf.Clamp(fieldOfView, this.mMinFov, this.mMaxFov);
+        this.mCamera.fieldOfView = fieldOfView;
         // The near plane grows with distance, for example 1 m at 16 m away, which keeps depth
         // precision on far shots.
         this.mCamera.nearClipPlane = magnitude / 16f;
@@ -236,9 +236,9 @@ public class ReplayManager : DRAVATROSingleManager<ReplayManager>
             if (this.mReplayVehicleCarController.GetSpeed() > 3f)
             {
                 // Sound effects fade with distance: full level within 50 m, half at 100 m.
-                float num4 = 50f / magnitude;
-                num4 = Mathf.Clamp(num4, 0f, 1f);
-                DRAVATROSingleManager<SoundController>.Instance.SetSoundEffectLevel(DRAVATROSingletone<PlayerData>.Instance.SoundLevel * num4);
+                float effectsLevel = 50f / magnitude;
+                effectsLevel = Mathf.Clamp(effectsLevel, 0f, 1f);
+                DRAVATROSingleManager<SoundController>.Instance.SetSoundEffectLevel(DRAVATROSingletone<PlayerData>.Instance.SoundLevel * effectsLevel);
                 this.mTimer += Time.deltaTime;
                 // A pass sound is attempted at most every half second with a 2 in 5 chance; if the
                 // first sound cannot play, the other is tried, and the timer resets only when one
@@ -345,10 +345,10 @@ public class RoadCheckPointManager : DRAVATROSingleManager<RoadCheckPointManager
         {
             if (this.mBackwardDirection)
             {
-                Vector3[] vectorArray = iTweenPath.GetPath("RoadPoints");
+                Vector3[] path = iTweenPath.GetPath("RoadPoints");
                 for (int i = 0; i < this.mRoadPoints.Length; i++)
                 {
-                    this.mRoadPoints[i] = vectorArray[(vectorArray.Length - 1) - i];
+                    this.mRoadPoints[i] = path[(path.Length - 1) - i];
                 }
                 this.mVirageIndices = this.mBackwardVirageIndices;
                 this.mVirageTypes = this.mBackwardVirageTypes;
@@ -357,7 +357,7 @@ public class RoadCheckPointManager : DRAVATROSingleManager<RoadCheckPointManager
                     // The backward indices are mirrored in place, so the array passed to
                     // SetVirageInfo is changed; calling Run twice in backward mode flips them
                     // back.
-                    this.mVirageIndices[j] = (vectorArray.Length - 1) - this.mBackwardVirageIndices[j];
+                    this.mVirageIndices[j] = (path.Length - 1) - this.mBackwardVirageIndices[j];
                 }
             }
             else
@@ -390,7 +390,7 @@ public class RoadCheckPointManager : DRAVATROSingleManager<RoadCheckPointManager
                     }
                 }
             }
-            base.StartCoroutine(this.MyCoroutine());
+            base.StartCoroutine(this.TickCoroutine());
         }
     }
 
@@ -413,23 +413,23 @@ public class RoadCheckPointManager : DRAVATROSingleManager<RoadCheckPointManager
 
     private void Tick()
     {
-        Vector3 a = this.mRoadPoints[this.mPrevPointIndex] - this.mVehicleObj.transform.position;
-        Vector3 b = this.mRoadPoints[this.mNextPointIndex] - this.mVehicleObj.transform.position;
-        Vector3 to = this.mRoadPoints[this.mNextPointIndex] - this.mRoadPoints[this.mPrevPointIndex];
-        Vector3 v = this.mRoadPoints[this.mNextNextPointIndex] - this.mRoadPoints[this.mNextPointIndex];
-        Vector3 to2 = this.mRoadPoints[this.mPrevPrevPointIndex] - this.mRoadPoints[this.mPrevPointIndex];
+        Vector3 toPrevPoint = this.mRoadPoints[this.mPrevPointIndex] - this.mVehicleObj.transform.position;
+        Vector3 toNextPoint = this.mRoadPoints[this.mNextPointIndex] - this.mVehicleObj.transform.position;
+        Vector3 segment = this.mRoadPoints[this.mNextPointIndex] - this.mRoadPoints[this.mPrevPointIndex];
+        Vector3 nextSegment = this.mRoadPoints[this.mNextNextPointIndex] - this.mRoadPoints[this.mNextPointIndex];
+        Vector3 prevSegment = this.mRoadPoints[this.mPrevPrevPointIndex] - this.mRoadPoints[this.mPrevPointIndex];
         // Halved angles give the bisector of the corner at each end of the current segment.
-        float f = Vector3.Angle(v, -to) * 0.5f;
-        float f2 = Vector3.Angle(to2, to) * 0.5f;
-        float f3 = Vector3.Angle(b, to);
-        float f4 = Vector3.Angle(a, -to);
-        bool flag = false;
+        float nextCornerHalfAngle = Vector3.Angle(nextSegment, -segment) * 0.5f;
+        float prevCornerHalfAngle = Vector3.Angle(prevSegment, segment) * 0.5f;
+        float nextPointAngle = Vector3.Angle(toNextPoint, segment);
+        float prevPointAngle = Vector3.Angle(toPrevPoint, -segment);
+        bool stepped = false;
         // The car has passed the next point once the angle from the segment to the car exceeds
         // half the turn angle at that point, which is the bisector between the current and the
         // following segment.
-        if (f3 > f)
+        if (nextPointAngle > nextCornerHalfAngle)
         {
-            flag = true;
+            stepped = true;
             this.mForwardPass++;
             this.mNextPointIndex++;
             this.mPrevPointIndex++;
@@ -455,9 +455,9 @@ public class RoadCheckPointManager : DRAVATROSingleManager<RoadCheckPointManager
                 UnityEngine.Debug.Log("mVirageIndiceIndex out of bounds");
             }
         }
-        else if (f4 > f2)
+        else if (prevPointAngle > prevCornerHalfAngle)
         {
-            flag = true;
+            stepped = true;
             this.mBackwardPass++;
             this.mNextPointIndex--;
             this.mPrevPointIndex--;
@@ -482,7 +482,7 @@ public class RoadCheckPointManager : DRAVATROSingleManager<RoadCheckPointManager
         }
         // A checkpoint counts only when net forward steps exceed the passed count, so stepping
         // back and forward over the same point never reports it twice.
-        if (flag && ((this.mForwardPass - this.mBackwardPass) == (this.mPassedCheckPointCount + 1)))
+        if (stepped && ((this.mForwardPass - this.mBackwardPass) == (this.mPassedCheckPointCount + 1)))
         {
             if (this.OnRoadCheckPointEvent != null)
             {
@@ -491,14 +491,14 @@ public class RoadCheckPointManager : DRAVATROSingleManager<RoadCheckPointManager
             this.mPassedCheckPointCount++;
         }
         Vector3 velocity = this.mVehicleObj.rigidbody.velocity;
-        float num6 = Vector3.Dot(to, velocity);
+        float speedAlongSegment = Vector3.Dot(segment, velocity);
         // The reverse start distance is taken only on the frame the car starts moving against the
         // segment, so the 50 m measured below counts from that moment.
-        if (this.mStartToDriveReverseEdge.IsRised(num6 < 0f))
+        if (this.mStartToDriveReverseEdge.IsRised(speedAlongSegment < 0f))
         {
             this.mReversDistanceStart = this.mVehicle.GetDistanceMeters();
         }
-        if (num6 < 0f)
+        if (speedAlongSegment < 0f)
         {
             this.mReversDistance = this.mVehicle.GetDistanceMeters() - this.mReversDistanceStart;
         }
@@ -526,7 +526,7 @@ public class RoadCheckPointManager : DRAVATROSingleManager<RoadCheckPointManager
         }
     }
 
-    private IEnumerator MyCoroutine()
+    private IEnumerator TickCoroutine()
     {
         while (true)
         {
