@@ -23,14 +23,6 @@ public class DRAVATROMessageBox : DRAVATROSingleManager<DRAVATROMessageBox>
         MenuRoot.gameObject.SetActive(false);
     }
 
-    /// <summary>
-    /// 1 shows an information box, 2 a box with OK and Cancel.
-    /// </summary>
-    public void Show(int type, float time, float delay, string message, Action onShown, Action onOk, Action onCancel)
-    {
-        Show((EType)type, time, delay, message, onShown, onOk, onCancel);
-    }
-
     public void Show(EType type, float time, float delay, string message, Action onShown, Action onOk, Action onCancel)
     {
         mOnOk = onOk;

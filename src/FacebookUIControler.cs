@@ -170,7 +170,7 @@ public class FacebookUIControler : DRAVATROSingleManager<FacebookUIControler>
                 // Records the race count at the time of the first invite; it is stored here and
                 // read elsewhere.
                 DRAVATROSingletone<PlayerData>.Instance.InviteFriendsEventRaceInstanceCount = DRAVATROSingletone<PlayerData>.Instance.TotalRaceInstance;
-                DRAVATROMessageBox.Instance.Show(1, 0.1f, 0f, "Thanks for inviting friends, you earned " + Config.FreeCash.InviteFriendsBonus + " free cash.", null, null, null);
+                DRAVATROMessageBox.Instance.Show(DRAVATROMessageBox.EType.Ok, 0.1f, 0f, "Thanks for inviting friends, you earned " + Config.FreeCash.InviteFriendsBonus + " free cash.", null, null, null);
                 DRAVATROSingletone<PlayerData>.Instance.Cash += Config.FreeCash.InviteFriendsBonus;
                 if (this.OnCashChangedEvent != null)
                 {
@@ -182,7 +182,7 @@ public class FacebookUIControler : DRAVATROSingleManager<FacebookUIControler>
             }
             else
             {
-                DRAVATROMessageBox.Instance.Show(1, 0.1f, 0f, "Opps... It seems you don't invited your friends, may be you will invite them later.", null, null, null);
+                DRAVATROMessageBox.Instance.Show(DRAVATROMessageBox.EType.Ok, 0.1f, 0f, "Opps... It seems you don't invited your friends, may be you will invite them later.", null, null, null);
                 DRAVATROSingletone<PlayerData>.Instance.FacebookInviteStatus = 0;
             }
         }
@@ -190,11 +190,11 @@ public class FacebookUIControler : DRAVATROSingleManager<FacebookUIControler>
         {
             if (invited)
             {
-                DRAVATROMessageBox.Instance.Show(1, 0.1f, 0f, "Thanks... Invite more friends and challenge with them.", null, null, null);
+                DRAVATROMessageBox.Instance.Show(DRAVATROMessageBox.EType.Ok, 0.1f, 0f, "Thanks... Invite more friends and challenge with them.", null, null, null);
             }
             else
             {
-                DRAVATROMessageBox.Instance.Show(1, 0.1f, 0f, "Invite your friends and challenge with them.", null, null, null);
+                DRAVATROMessageBox.Instance.Show(DRAVATROMessageBox.EType.Ok, 0.1f, 0f, "Invite your friends and challenge with them.", null, null, null);
             }
         }
 
@@ -219,7 +219,7 @@ public class FacebookUIControler : DRAVATROSingleManager<FacebookUIControler>
             if (liked)
             {
                 DRAVATROSingletone<PlayerData>.Instance.FreeCashLikedFB = true;
-                DRAVATROMessageBox.Instance.Show(1, 0.1f, 0f, "Congratulations. You earned " + Config.FreeCash.LikeFBPageBonus + " free cash.", null, null, null);
+                DRAVATROMessageBox.Instance.Show(DRAVATROMessageBox.EType.Ok, 0.1f, 0f, "Congratulations. You earned " + Config.FreeCash.LikeFBPageBonus + " free cash.", null, null, null);
                 DRAVATROSingletone<PlayerData>.Instance.Cash += Config.FreeCash.LikeFBPageBonus;
 
                 if (this.OnCashChangedEvent != null)
@@ -240,7 +240,7 @@ public class FacebookUIControler : DRAVATROSingleManager<FacebookUIControler>
         {
             if (liked)
             {
-                DRAVATROMessageBox.Instance.Show(1, 0.1f, 0f, "Thanks to like our page again. You had earned free cash before.", null, null, null);
+                DRAVATROMessageBox.Instance.Show(DRAVATROMessageBox.EType.Ok, 0.1f, 0f, "Thanks to like our page again. You had earned free cash before.", null, null, null);
                 DRAVATROSingletone<PlayerData>.Instance.FacebookLikeStatus = 0;
             }
             else
@@ -282,7 +282,7 @@ public class FacebookUIControler : DRAVATROSingleManager<FacebookUIControler>
                 if (!DRAVATROFacebook.Instance.UserGrants.Contains("publish_actions"))
                 {
                     DRAVATROMessageBox.Instance.Show(
-                        1, 0.1f, 1f,
+                        DRAVATROMessageBox.EType.Ok, 0.1f, 1f,
                         "Sorry Message: \nYours and friends scores is not working yet. Because we could not get permission from facebook, then we released the game early without this permission. We are working on it. Thank you for understanding.",
                         null, null, null
                         );
@@ -300,7 +300,7 @@ public class FacebookUIControler : DRAVATROSingleManager<FacebookUIControler>
             if (!DRAVATROSingletone<PlayerData>.Instance.FreeCashConnectedTOFB)
             {
                 DRAVATROSingletone<PlayerData>.Instance.FreeCashConnectedTOFB = true;
-                DRAVATROMessageBox.Instance.Show(1, 0.1f, 0f, "Congratulations. You earned " + Config.FreeCash.ConnectFBPageBonus + " free cash.", null, null, null);
+                DRAVATROMessageBox.Instance.Show(DRAVATROMessageBox.EType.Ok, 0.1f, 0f, "Congratulations. You earned " + Config.FreeCash.ConnectFBPageBonus + " free cash.", null, null, null);
                 DRAVATROSingletone<PlayerData>.Instance.Cash += Config.FreeCash.ConnectFBPageBonus;
                 if (this.OnCashChangedEvent != null)
                 {

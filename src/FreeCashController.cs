@@ -109,7 +109,7 @@ public class FreeCashController: MonoBehaviour
         if (!DRAVATROFacebook.Instance.IsLogIn)
         {
             DRAVATROMessageBox.Instance.Show(
-                2, .1f, 0f,
+                DRAVATROMessageBox.EType.OkCancel, .1f, 0f,
                 "To invite your friends you should log in to Facebook",
                 null,
                 () =>
@@ -239,7 +239,7 @@ public class FreeCashController: MonoBehaviour
         {
             if (Common.IsAppInstalled(Config.X_Y_APP_ID))
             {
-                DRAVATROMessageBox.Instance.Show(1, 0.1f, 0.2f, "Congratulations. You earned " + Config.FreeCash.XYInstallBonus + " free cash.", null, null, null);
+                DRAVATROMessageBox.Instance.Show(DRAVATROMessageBox.EType.Ok, 0.1f, 0.2f, "Congratulations. You earned " + Config.FreeCash.XYInstallBonus + " free cash.", null, null, null);
 
                 DRAVATROSingletone<PlayerData>.Instance.Cash += Config.FreeCash.XYInstallBonus;
                 if (this.OnCashChangedEvent != null)

@@ -46,7 +46,7 @@ public class TPHeyzAppManager {
 			return;
 		}
 		
-		Heyzap.HeyzapAds.Start (DRAVATROSingleManager<GameLoader>.Instance.mHeyzapKey, 1); // Starts Heyzap
+		Heyzap.HeyzapAds.Start (DRAVATROSingleManager<GameLoader>.Instance.mHeyzapKey, Heyzap.HeyzapAds.FLAG_DISABLE_AUTOMATIC_FETCHING); // Starts Heyzap
 		// --------------------------Listeners for Interstitial Ads------------------------------ //
 		Heyzap.HZInterstitialAd.SetDisplayListener( 
 			(adState, adTag) => { // Listen to all possible states for an ad
