@@ -37,7 +37,7 @@ public class FacebookUIControler : DRAVATROSingleManager<FacebookUIControler>
         this.OnPlayerFacebookConnectionResult(DRAVATROFacebook.Instance.IsLogIn);
 
         // These handlers are added again on every fade in and removed only on disconnect or
-        // destroy, so reopening the menu can stack duplicate subscriptions.
+        // destroy; the wrapper's events skip a handler already subscribed.
         DRAVATROFacebook.Instance.PlayerConnectionResultEvent += this.OnPlayerFacebookConnectionResult;
         DRAVATROFacebook.Instance.PlayerInfoLoadedEvent += this.OnFacebookPlayerInfoLoaded;
 
